@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts;
-using MathInitilize;
+using static MathInitilize;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -99,17 +99,17 @@ public class ShowWinAnimController : MonoBehaviour, IState
     {
         if (beforeLineShow)
         {
-            if (MathModule.SpinModel.WinModel.NewState != MathModule.SpinModel.CurrentState)
+            if (MathInitilize.MathModule.SpinModel.WinModel.NewState != MathInitilize.MathModule.SpinModel.CurrentState)
             {
-                switch (MathModule.SpinModel.WinModel.NewState)
+                switch (MathInitilize.MathModule.SpinModel.WinModel.NewState)
                 {
                     case EnumSpinState.ReSpin:
                         ///подсвкетка вайлда
-                        for (int i = 0; i < MathModule.SpinModel.AllDrums[0].Count; i++)
+                        for (int i = 0; i < MathInitilize.MathModule.SpinModel.AllDrums[0].Count; i++)
                         {
-                            if (MathModule.SpinModel.AllDrums[0][i] == EnumSymbol.Wild)
+                            if (MathInitilize.MathModule.SpinModel.AllDrums[0][i] == EnumSymbol.Wild)
                             {
-                                var animationFrames = MathModule.SymbolDictionary[EnumSymbol.Wild].GetRange(0, 10);
+                                var animationFrames = MathInitilize.SymbolDictionary[EnumSymbol.Wild].GetRange(0, 10);
                                 ReSpinWild.transform.position =
                                     StateController.MoveDrumsState.Drums[0][i + 1].transform.position;
                                 ReSpinWild.GetComponent<Image>().sprite = animationFrames[0];
@@ -139,19 +139,19 @@ public class ShowWinAnimController : MonoBehaviour, IState
         }
         else
         {
-            if (MathModule.SpinModel.WinModel.NewState != MathModule.SpinModel.CurrentState)
+            if (MathInitilize.MathModule.SpinModel.WinModel.NewState != MathInitilize.MathModule.SpinModel.CurrentState)
             {
-                switch (MathModule.SpinModel.WinModel.NewState)
+                switch (MathInitilize.MathModule.SpinModel.WinModel.NewState)
                 {
                     case EnumSpinState.Standart:
-                        switch (MathModule.SpinModel.CurrentState)
+                        switch (MathInitilize.MathModule.SpinModel.CurrentState)
                         {
                             case EnumSpinState.ReSpin:
                                 //go to std
                                 print("end ReSpin");
-                                if (MathModule.SpinModel.WinModel.IsBonus)
+                                if (MathInitilize.MathModule.SpinModel.WinModel.IsBonus)
                                 {
-                                    var animationFrames = MathModule.SymbolDictionary[EnumSymbol.Wild].GetRange(0, 10);
+                                    var animationFrames = MathInitilize.SymbolDictionary[EnumSymbol.Wild].GetRange(0, 10);
                                     animationFrames.Reverse();
                                     StateController.SpriteAnimationController.StartAnimation(ReSpinWild,
                                         animationFrames, 4, false, false, 2);
@@ -178,16 +178,16 @@ public class ShowWinAnimController : MonoBehaviour, IState
                                             if (StateController.MoveDrumsState.DrumsImg[i][j].sprite ==
                                                 StateController.WinAnimController.FreeGameBonusBlocksSprites[0])
                                             {
-                                                var randomEnum = MathModule.GetRandomEnum();
+                                                var randomEnum = MathInitilize.GetRandomEnum();
                                                 while (randomEnum == EnumSymbol.Crystal ||
                                                        randomEnum == EnumSymbol.Girl ||
                                                        randomEnum == EnumSymbol.Wild ||
                                                        randomEnum == EnumSymbol.Totem)
                                                 {
-                                                    randomEnum = MathModule.GetRandomEnum();
+                                                    randomEnum = MathInitilize.GetRandomEnum();
                                                 }
                                                 StateController.MoveDrumsState.DrumsImg[i][j].sprite =
-                                                    MathModule.SymbolDictionary[randomEnum][0];
+                                                    MathInitilize.SymbolDictionary[randomEnum][0];
                                                 StateController.MoveDrumsState.DrumsTransform[i][j].sizeDelta =
                                                     StateController.MoveDrumsState.DrumsImg[i][j].sprite.rect.size;
                                             }
@@ -206,7 +206,7 @@ public class ShowWinAnimController : MonoBehaviour, IState
                                     FreeGameBonusBlocks[i].SetActive(false);
                                 }
                                 MainBlock.GetComponent<Image>().sprite = MainBlockSprites[2];
-                                MainBlock.transform.GetChild(0).GetComponent<Text>().text = MathModule.SpinModel.WinModel.TotalWin.ToString();
+                                MainBlock.transform.GetChild(0).GetComponent<Text>().text = MathInitilize.MathModule.SpinModel.WinModel.TotalWin.ToString();
                                 MainBlock.SetActive(true);
                                 StateController.MoveController.ObjToMove.Add(new MoveModel
                                 {
@@ -228,7 +228,7 @@ public class ShowWinAnimController : MonoBehaviour, IState
                         break;
                     case EnumSpinState.FreeGame:
                         //START FREE FREE GAME
-                        var animationFrame = MathModule.SymbolDictionary[EnumSymbol.Wild].GetRange(0, 10);
+                        var animationFrame = MathInitilize.SymbolDictionary[EnumSymbol.Wild].GetRange(0, 10);
                         animationFrame.Reverse();
                         StateController.SpriteAnimationController.StartAnimation(ReSpinWild, animationFrame, 4, false,
                             false, 2);
@@ -236,7 +236,7 @@ public class ShowWinAnimController : MonoBehaviour, IState
                         FreeFreeGameStartAnimContrl.StartShow();
                         break;
                     case EnumSpinState.FreeBonus:
-                        var animationFrame1 = MathModule.SymbolDictionary[EnumSymbol.Wild].GetRange(0, 10);
+                        var animationFrame1 = MathInitilize.SymbolDictionary[EnumSymbol.Wild].GetRange(0, 10);
                         animationFrame1.Reverse();
                         StateController.SpriteAnimationController.StartAnimation(ReSpinWild, animationFrame1, 4, false,
                             false, 2);
@@ -250,9 +250,9 @@ public class ShowWinAnimController : MonoBehaviour, IState
                         throw new ArgumentOutOfRangeException();
                 }
             }
-            else if (MathModule.SpinModel.CurrentState == EnumSpinState.FreeBonus)
+            else if (MathInitilize.MathModule.SpinModel.CurrentState == EnumSpinState.FreeBonus)
             {
-                if (MathModule.SpinModel.WinModel.IsFreeBonus)
+                if (MathInitilize.MathModule.SpinModel.WinModel.IsFreeBonus)
                 {
                     _freeGameBonus();
                 }
@@ -271,16 +271,16 @@ public class ShowWinAnimController : MonoBehaviour, IState
     private void _freeGameBonus()
     {
         var isFirst = true;
-        for (int i = 0; i < MathModule.SpinModel.AllDrums.Count; i++)
+        for (int i = 0; i < MathInitilize.MathModule.SpinModel.AllDrums.Count; i++)
         {
-            for (int j = 0; j < MathModule.SpinModel.AllDrums[i].Count; j++)
+            for (int j = 0; j < MathInitilize.MathModule.SpinModel.AllDrums[i].Count; j++)
             {
-                if (MathModule.SpinModel.AllDrums[i][j] == EnumSymbol.Girl)
+                if (MathInitilize.MathModule.SpinModel.AllDrums[i][j] == EnumSymbol.Girl)
                 {
                     if (isFirst)
                     {
                         StateController.SpriteAnimationController.StartAnimation(
-                            StateController.MoveDrumsState.Drums[i][j + 1], MathModule.SymbolDictionary[EnumSymbol.Girl],
+                            StateController.MoveDrumsState.Drums[i][j + 1], MathInitilize.SymbolDictionary[EnumSymbol.Girl],
                             2,
                             false, false, 0);
                         isFirst = false;
@@ -288,7 +288,7 @@ public class ShowWinAnimController : MonoBehaviour, IState
                     else
                     {
                         StateController.SpriteAnimationController.StartAnimation(
-                            StateController.MoveDrumsState.Drums[i][j + 1], MathModule.SymbolDictionary[EnumSymbol.Girl],
+                            StateController.MoveDrumsState.Drums[i][j + 1], MathInitilize.SymbolDictionary[EnumSymbol.Girl],
                             2,
                             false, false, -1);
                     }
@@ -319,7 +319,7 @@ public class ShowWinAnimController : MonoBehaviour, IState
     {
         print("_endCloseWalls");
 
-        if (MathModule.SpinModel.CurrentState != EnumSpinState.FreeBonus)
+        if (MathInitilize.MathModule.SpinModel.CurrentState != EnumSpinState.FreeBonus)
         {
             MainBlock.GetComponent<Image>().sprite = MainBlockSprites[0];
             MainBlock.SetActive(true);
@@ -335,7 +335,7 @@ public class ShowWinAnimController : MonoBehaviour, IState
                 SetUnActive = false
             });
         }
-        else if (MathModule.SpinModel.WinModel.IsFreeBonus)
+        else if (MathInitilize.MathModule.SpinModel.WinModel.IsFreeBonus)
         {
             //открытие бонуса из фри гейм
             MainBlock.GetComponent<Image>().sprite = MainBlockSprites[1];
@@ -360,7 +360,7 @@ public class ShowWinAnimController : MonoBehaviour, IState
 
     private void _completeState()
     {
-        if (MathModule.SpinModel.WinModel.IsBonus)
+        if (MathInitilize.MathModule.SpinModel.WinModel.IsBonus)
         {
             _showBonusAnim();
         }
@@ -374,16 +374,16 @@ public class ShowWinAnimController : MonoBehaviour, IState
     {
         var isFirst = true;
         StateController.SoundController.PlayAudio(7, 0);
-        for (int i = 0; i < MathModule.SpinModel.AllDrums.Count; i++)
+        for (int i = 0; i < MathInitilize.MathModule.SpinModel.AllDrums.Count; i++)
         {
-            for (int j = 0; j < MathModule.SpinModel.AllDrums[i].Count; j++)
+            for (int j = 0; j < MathInitilize.MathModule.SpinModel.AllDrums[i].Count; j++)
             {
-                if (MathModule.SpinModel.AllDrums[i][j] == EnumSymbol.Totem)
+                if (MathInitilize.MathModule.SpinModel.AllDrums[i][j] == EnumSymbol.Totem)
                 {
                     if (isFirst)
                     {
                         StateController.SpriteAnimationController.StartAnimation(
-                            StateController.MoveDrumsState.Drums[i][j + 1], MathModule.SymbolDictionary[EnumSymbol.Totem],
+                            StateController.MoveDrumsState.Drums[i][j + 1], MathInitilize.SymbolDictionary[EnumSymbol.Totem],
                             2,
                             false, false, 3);
                         isFirst = false;
@@ -391,7 +391,7 @@ public class ShowWinAnimController : MonoBehaviour, IState
                     else
                     {
                         StateController.SpriteAnimationController.StartAnimation(
-                            StateController.MoveDrumsState.Drums[i][j + 1], MathModule.SymbolDictionary[EnumSymbol.Totem],
+                            StateController.MoveDrumsState.Drums[i][j + 1], MathInitilize.SymbolDictionary[EnumSymbol.Totem],
                             2,
                             false, false, -1);
                     }
@@ -408,13 +408,13 @@ public class ShowWinAnimController : MonoBehaviour, IState
 
     public void EndBonus()
     {
-        MathModule.SpinModel.WinModel.IsBonus = false;
+        MathInitilize.MathModule.SpinModel.WinModel.IsBonus = false;
         _completeState();
     }
 
     private void _showWinAnim()
     {
-        if (MathModule.SpinModel.WinModel.TotalWin > 0)
+        if (MathInitilize.MathModule.SpinModel.WinModel.TotalWin > 0)
         {
             ShowLineAnim();
         }
@@ -436,25 +436,25 @@ public class ShowWinAnimController : MonoBehaviour, IState
 
     public void ShowLineAnim()
     {
-        for (int i = 0; i < MathModule.SpinModel.WinModel.WinLineId.Count; i++)
+        for (int i = 0; i < MathInitilize.MathModule.SpinModel.WinModel.WinLineId.Count; i++)
         {
-            if (!LinesObjects[MathModule.SpinModel.WinModel.WinLineId[i]].activeSelf)
+            if (!LinesObjects[MathInitilize.MathModule.SpinModel.WinModel.WinLineId[i]].activeSelf)
             {
                 _animTmpLeList = new List<string>();
-                LinesObjects[MathModule.SpinModel.WinModel.WinLineId[i]].SetActive(true);
+                LinesObjects[MathInitilize.MathModule.SpinModel.WinModel.WinLineId[i]].SetActive(true);
                 StateController.SpriteAnimationController.StartAnimation(
-                    LinesObjects[MathModule.SpinModel.WinModel.WinLineId[i]],
-                    Lines[MathModule.SpinModel.WinModel.WinLineId[i]], 2, false, false);
+                    LinesObjects[MathInitilize.MathModule.SpinModel.WinModel.WinLineId[i]],
+                    Lines[MathInitilize.MathModule.SpinModel.WinModel.WinLineId[i]], 2, false, false);
                 StateController.SoundController.PlayAudio(30, 0);
 
-                for (int j = 0; j < MathModule.SpinModel.WinModel.WinLineIdCount[i]; j++)
+                for (int j = 0; j < MathInitilize.MathModule.SpinModel.WinModel.WinLineIdCount[i]; j++)
                 {
                     StateController.WaitController.Wait((j) * (0.1f), ShowSymbolAnim);
                 }
 
                 StateController.ButtonController.SetWin(StateController.ButtonController.WinNum +
-                                                        MathModule.SpinModel.WinModel.Win[i]);
-                if (MathModule.SpinModel.WinModel.IsJackPot)
+                                                        MathInitilize.MathModule.SpinModel.WinModel.Win[i]);
+                if (MathInitilize.MathModule.SpinModel.WinModel.IsJackPot)
                 {
                     StateController.SoundController.PlayAudio(29, 2);
                     StateController.ButtonController.SetJackPot(0);
@@ -474,30 +474,30 @@ public class ShowWinAnimController : MonoBehaviour, IState
 
     public void ShowSymbolAnim()
     {
-        for (int i = MathModule.SpinModel.WinModel.WinLineId.Count - 1; i >= 0; i--)
+        for (int i = MathInitilize.MathModule.SpinModel.WinModel.WinLineId.Count - 1; i >= 0; i--)
         {
-            if (LinesObjects[MathModule.SpinModel.WinModel.WinLineId[i]].activeSelf)
+            if (LinesObjects[MathInitilize.MathModule.SpinModel.WinModel.WinLineId[i]].activeSelf)
             {
-                for (int j = 0; j < MathModule.SpinModel.WinModel.WinLineIdCount[i]; j++)
+                for (int j = 0; j < MathInitilize.MathModule.SpinModel.WinModel.WinLineIdCount[i]; j++)
                 {
-                    var item = MathModule.WinCoods[MathModule.SpinModel.WinModel.WinLineId[i]][j];
+                    var item = MathInitilize.MathModule.WinCoods[MathInitilize.MathModule.SpinModel.WinModel.WinLineId[i]][j];
                     if (!_animTmpLeList.Contains(string.Empty + i + string.Empty + j))
                     {
                         _animTmpLeList.Add(string.Empty + i + string.Empty + j);
-                        if (MathModule.SpinModel.AllDrums[item.y][item.x] == EnumSymbol.Wild)
+                        if (MathInitilize.MathModule.SpinModel.AllDrums[item.y][item.x] == EnumSymbol.Wild)
                         {
                             var animationFrames = new List<Sprite>();
                             var myObj = StateController.MoveDrumsState.Drums[item.y][item.x + 1];
-                            switch (MathModule.SpinModel.CurrentState)
+                            switch (MathInitilize.MathModule.SpinModel.CurrentState)
                             {
                                 case EnumSpinState.Standart:
                                 case EnumSpinState.ReSpin:
-                                    animationFrames = MathModule.SymbolDictionary[EnumSymbol.Wild].GetRange(40, 10);
+                                    animationFrames = MathInitilize.SymbolDictionary[EnumSymbol.Wild].GetRange(40, 10);
                                     myObj = ReSpinWild;
                                     break;
                                 case EnumSpinState.FreeGame:
                                 case EnumSpinState.FreeBonus:
-                                    animationFrames = MathModule.SymbolDictionary[EnumSymbol.Wild].GetRange(10, 10);
+                                    animationFrames = MathInitilize.SymbolDictionary[EnumSymbol.Wild].GetRange(10, 10);
                                     break;
                                 default:
                                     throw new ArgumentOutOfRangeException();
@@ -508,7 +508,7 @@ public class ShowWinAnimController : MonoBehaviour, IState
                         {
                             StateController.SpriteAnimationController.StartAnimation(
                                 StateController.MoveDrumsState.Drums[item.y][item.x + 1],
-                                MathModule.SymbolDictionary[MathModule.SpinModel.AllDrums[item.y][item.x]], 4);
+                                MathInitilize.SymbolDictionary[MathInitilize.MathModule.SpinModel.AllDrums[item.y][item.x]], 4);
                         }
 
                         break;
@@ -537,21 +537,21 @@ public class ShowWinAnimController : MonoBehaviour, IState
 
     private void _crystalAnimation()
     {
-        if (MathModule.SpinModel.Crystal)
+        if (MathInitilize.MathModule.SpinModel.Crystal)
         {
-            for (int i = 0; i < MathModule.SpinModel.AllDrums.Count; i++)
+            for (int i = 0; i < MathInitilize.MathModule.SpinModel.AllDrums.Count; i++)
             {
-                for (int j = 0; j < MathModule.SpinModel.AllDrums[i].Count; j++)
+                for (int j = 0; j < MathInitilize.MathModule.SpinModel.AllDrums[i].Count; j++)
                 {
-                    if (MathModule.SpinModel.AllDrums[i][j] == EnumSymbol.Crystal)
+                    if (MathInitilize.MathModule.SpinModel.AllDrums[i][j] == EnumSymbol.Crystal)
                     {
                         StateController.SpriteAnimationController.StartAnimation(
-                            StateController.MoveDrumsState.Drums[i][j + 1], MathModule.SymbolDictionary[EnumSymbol.Crystal],1);
+                            StateController.MoveDrumsState.Drums[i][j + 1], MathInitilize.SymbolDictionary[EnumSymbol.Crystal],1);
 
 
-                        if (MathModule.SpinModel.WinModel.NewState != MathModule.SpinModel.CurrentState)
+                        if (MathInitilize.MathModule.SpinModel.WinModel.NewState != MathInitilize.MathModule.SpinModel.CurrentState)
                         {
-                            if (MathModule.SpinModel.WinModel.NewState == EnumSpinState.FreeGame)
+                            if (MathInitilize.MathModule.SpinModel.WinModel.NewState == EnumSpinState.FreeGame)
                             {
                                 _currentCrystalBS = 45;
                             }
@@ -641,9 +641,9 @@ public class ShowWinAnimController : MonoBehaviour, IState
         _animTmpLeList = new List<string>();
         _startCheckNewState(true);
 
-        if (MathModule.SpinModel.WinModel.TotalWin / (MathModule.SpinModel.Bet * 1.0f) > 5000)
+        if (MathInitilize.MathModule.SpinModel.WinModel.TotalWin / (MathInitilize.MathModule.SpinModel.Bet * 1.0f) > 5000)
         {
-            if (MathModule.SpinModel.CurrentState == EnumSpinState.Standart || MathModule.SpinModel.WinModel.NewState == EnumSpinState.Standart)
+            if (MathInitilize.MathModule.SpinModel.CurrentState == EnumSpinState.Standart || MathInitilize.MathModule.SpinModel.WinModel.NewState == EnumSpinState.Standart)
             {
                 BigWinAnimation.StartShow();    
             }
@@ -661,7 +661,7 @@ public class ShowWinAnimController : MonoBehaviour, IState
         if (ReSpinWild.activeSelf)
         {
             StateController.SpriteAnimationController.StartAnimation(ReSpinWild,
-                MathModule.SymbolDictionary[EnumSymbol.Wild].GetRange(20, 20), 4, true, false);
+                MathInitilize.SymbolDictionary[EnumSymbol.Wild].GetRange(20, 20), 4, true, false);
         }
     }
 }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.StateController;
+using Assets.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
@@ -790,7 +790,7 @@ public class MathModule:MonoBehaviour
                         win = 5000;
                         break;
                     case 5:
-                        win = ButtonController.JackPotNum;
+                        win = StateController.ButtonController.JackPotNum;
                         SpinModel.WinModel.IsJackPot = true;
                         break;
                 }

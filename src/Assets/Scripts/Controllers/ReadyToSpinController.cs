@@ -1,6 +1,6 @@
 using System;
 using Assets.Scripts;
-using MathInitilize;
+using static MathInitilize;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -66,12 +66,12 @@ public class ReadyToSpinController : MonoBehaviour, IState
         gameObject.SetActive(true);
         StateController.InitilizeController.Save();
 
-        switch (MathModule.SpinModel.CurrentState)
+        switch (MathInitilize.MathModule.SpinModel.CurrentState)
         {
             case EnumSpinState.Standart:
-                if (MathModule.SpinModel.WinModel.NewState != EnumSpinState.Standart)
+                if (MathInitilize.MathModule.SpinModel.WinModel.NewState != EnumSpinState.Standart)
                 {
-                    if (MathModule.SpinModel.WinModel.NewState == EnumSpinState.FreeBonus)
+                    if (MathInitilize.MathModule.SpinModel.WinModel.NewState == EnumSpinState.FreeBonus)
                     {
                         StateController.SoundController.PlayAudio(19, 1, true);
 
@@ -80,10 +80,10 @@ public class ReadyToSpinController : MonoBehaviour, IState
                         if (IsAutoGame)
                             StateController.ButtonController.AutoClick();
                     }
-                    if (MathModule.SpinModel.WinModel.NewState == EnumSpinState.FreeGame)
+                    if (MathInitilize.MathModule.SpinModel.WinModel.NewState == EnumSpinState.FreeGame)
                     {
                         StateController.SoundController.PlayAudio(19, 1, true);
-                        SpinNums.text = (10 - MathModule._freeGameStep).ToString();
+                        SpinNums.text = (10 - MathInitilize.MathModule._freeGameStep).ToString();
 
                         StateController.ButtonController.SetCrystalCoof(5);
                         if (IsAutoGame)
@@ -100,9 +100,9 @@ public class ReadyToSpinController : MonoBehaviour, IState
                 }
                 break;
             case EnumSpinState.FreeGame:
-                StateController.ButtonController.SetCrystalCoof(MathModule.CrystalCoof);
-                SpinNums.text = (10 - MathModule._freeGameStep).ToString();
-                if (MathModule.SpinModel.WinModel.NewState != EnumSpinState.Standart)
+                StateController.ButtonController.SetCrystalCoof(MathInitilize.MathModule.CrystalCoof);
+                SpinNums.text = (10 - MathInitilize.MathModule._freeGameStep).ToString();
+                if (MathInitilize.MathModule.SpinModel.WinModel.NewState != EnumSpinState.Standart)
                     StartSpin();
                 else
                 {
@@ -114,9 +114,9 @@ public class ReadyToSpinController : MonoBehaviour, IState
                     StateController.SoundController.PlayAudio(2, 1, true);
                     StateController.SoundController.PlayAudio(20, 2, false);
 
-                    if (MathModule.SpinModel.WinModel.NewState == EnumSpinState.FreeBonus)
+                    if (MathInitilize.MathModule.SpinModel.WinModel.NewState == EnumSpinState.FreeBonus)
                     {
-                        SpinNums.text = (15 - MathModule._freeBonusStep).ToString();
+                        SpinNums.text = (15 - MathInitilize.MathModule._freeBonusStep).ToString();
                         StateController.ButtonController.SetCrystalCoof(3);
                         if (IsAutoGame)
                             StateController.ButtonController.AutoClick();
@@ -124,18 +124,18 @@ public class ReadyToSpinController : MonoBehaviour, IState
                 }
                 break;
             case EnumSpinState.FreeBonus:
-                SpinNums.text = (15 - MathModule._freeBonusStep).ToString();
-                if (MathModule.SpinModel.WinModel.NewState != EnumSpinState.Standart)
+                SpinNums.text = (15 - MathInitilize.MathModule._freeBonusStep).ToString();
+                if (MathInitilize.MathModule.SpinModel.WinModel.NewState != EnumSpinState.Standart)
                     StartSpin();
                 else
                 {
                     PlayerAction = true;
                     SpinNums.text = "0";
 
-                    if (MathModule.SpinModel.WinModel.NewState == EnumSpinState.FreeGame)
+                    if (MathInitilize.MathModule.SpinModel.WinModel.NewState == EnumSpinState.FreeGame)
                     {
                         StateController.SoundController.PlayAudio(19, 1, true);
-                        SpinNums.text = (10 - MathModule._freeGameStep).ToString();
+                        SpinNums.text = (10 - MathInitilize.MathModule._freeGameStep).ToString();
 
                         StateController.ButtonController.SetCrystalCoof(5);
                         if (IsAutoGame)
@@ -145,22 +145,22 @@ public class ReadyToSpinController : MonoBehaviour, IState
                 }
                 break;
             case EnumSpinState.ReSpin:
-                if (MathModule.SpinModel.WinModel.NewState != EnumSpinState.Standart)
+                if (MathInitilize.MathModule.SpinModel.WinModel.NewState != EnumSpinState.Standart)
                     StartSpin();
                 else
                 {
                     PlayerAction = true;
-                    if (MathModule.SpinModel.WinModel.NewState == EnumSpinState.FreeBonus)
+                    if (MathInitilize.MathModule.SpinModel.WinModel.NewState == EnumSpinState.FreeBonus)
                     {
-                        SpinNums.text = (15 - MathModule._freeBonusStep).ToString();
+                        SpinNums.text = (15 - MathInitilize.MathModule._freeBonusStep).ToString();
                         StateController.ButtonController.SetCrystalCoof(3);
                         if (IsAutoGame)
                             StateController.ButtonController.AutoClick();
                     }
-                    if (MathModule.SpinModel.WinModel.NewState == EnumSpinState.FreeGame)
+                    if (MathInitilize.MathModule.SpinModel.WinModel.NewState == EnumSpinState.FreeGame)
                     {
                         StateController.SoundController.PlayAudio(19, 1, true);
-                        SpinNums.text = (10 - MathModule._freeGameStep).ToString();
+                        SpinNums.text = (10 - MathInitilize.MathModule._freeGameStep).ToString();
 
                         StateController.ButtonController.SetCrystalCoof(5);
                         if (IsAutoGame)

@@ -38,7 +38,7 @@ public class SoundController : MonoBehaviour
         AllSources[1].volume = vol.value;
     }
 
-    public void PlayAudio(int audioId, int sourceId, bool loop)
+    public void PlayAudio(int audioId, int sourceId, bool loop = false)
     {
         StopAudio(sourceId);
         AllSources[sourceId].clip = Allaudio[audioId];

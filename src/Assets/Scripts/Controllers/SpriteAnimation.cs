@@ -116,7 +116,7 @@ public class SpriteAnimation : MonoBehaviour
         return outline;
     }
 
-    public void StartAnimation(GameObject animTarget, List<Sprite> animList, int delay, bool loop, bool niceAnim, int action = -1)
+    public void StartAnimation(GameObject animTarget, List<Sprite> animList, int delay, bool loop = false, bool niceAnim = false, int action = -1)
     {
         if (_animationTarget.Contains(animTarget))
         {

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Assets.Scripts.StateController;
+using static Assets.Scripts.StateController;
 using UnityEngine;
 using UnityEngine.UI;
-using ButtonController = Assets.Scripts.StateController.ButtonController;
+using Assets.Scripts;
 
 public class InfoScreen : MonoBehaviour
 {
@@ -58,7 +58,7 @@ public class InfoScreen : MonoBehaviour
         else
         {
             ReadyToSpinState.PlayerAction = false;
-            SoundController.PlayAudio(37, 3);
+            StateController.SoundController.PlayAudio(37, 3);
             ShowInfo();
         }
 
@@ -131,7 +131,7 @@ public class InfoScreen : MonoBehaviour
 
     public void PressedPage(bool next)
     {
-        SoundController.PlayAudio(16, 2);
+        StateController.SoundController.PlayAudio(16, 2);
         _lastId = _currentId;
         if (next)
         {

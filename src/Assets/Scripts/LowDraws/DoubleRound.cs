@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.StateController;
-using MathInitilize;
+using static Assets.Scripts.StateController;
+using static MathInitilize;
 using UnityEngine;
 using UnityEngine.UI;
-using ButtonController = Assets.Scripts.StateController.ButtonController;
+using Assets.Scripts;
 
 public class DoubleRound : MonoBehaviour
 {
@@ -88,7 +88,7 @@ public class DoubleRound : MonoBehaviour
                                    gameObject.transform.position.y - Screen.height),
             Speed = 50f
         });
-        SoundController.PlayAudio(37, 3);
+        StateController.SoundController.PlayAudio(37, 3);
     }
 
     private void _startEnd()
@@ -100,12 +100,12 @@ public class DoubleRound : MonoBehaviour
 
         _setStartPosition();
         _repeatList = new List<string>();
-        MathModule.DoubleMath();
+        MathInitilize.MathModule.DoubleMath();
         ReadyToSpinState.PlayerAction = true;
-        CanWinTxt.text = (ButtonController.WinNum * 2).ToString();
+        CanWinTxt.text = (StateController.ButtonController.WinNum * 2).ToString();
         var rndCh = Random.Range(0, 4);
-        _repeatList.Add("" + rndCh + "" + MathModule.SpinModel.WinModel.DoubleCards[0]);
-        CardsImg[0].sprite = AllCardsSprites[rndCh][MathModule.SpinModel.WinModel.DoubleCards[0]];
+        _repeatList.Add("" + rndCh + "" + MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[0]);
+        CardsImg[0].sprite = AllCardsSprites[rndCh][MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[0]];
         gameObject.SetActive(true);
         for (var i = 0; i < Cards.Count; i++)
         {
@@ -117,7 +117,7 @@ public class DoubleRound : MonoBehaviour
             });
         }
 
-        SoundController.PlayAudio(17, 0);
+        StateController.SoundController.PlayAudio(17, 0);
         _canClick = true;
     }
 
@@ -128,7 +128,7 @@ public class DoubleRound : MonoBehaviour
             return;
         }
 
-        SoundController.PlayAudio(17, 3);
+        StateController.SoundController.PlayAudio(17, 3);
         ReadyToSpinState.PlayerAction = false;
         _canClick = false;
         for (var i = 1; i < Cards.Count; i++)
@@ -138,9 +138,9 @@ public class DoubleRound : MonoBehaviour
             {
                 rndCh = Random.Range(0, 4);
             }
-            while (_repeatList.Contains("" + rndCh + "" + MathModule.SpinModel.WinModel.DoubleCards[i]));
-            _repeatList.Add("" + rndCh + "" + MathModule.SpinModel.WinModel.DoubleCards[0]);
-            CardsImg[i].sprite = AllCardsSprites[rndCh][MathModule.SpinModel.WinModel.DoubleCards[i]];
+            while (_repeatList.Contains("" + rndCh + "" + MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[i]));
+            _repeatList.Add("" + rndCh + "" + MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[0]);
+            CardsImg[i].sprite = AllCardsSprites[rndCh][MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[i]];
         }
 
         MoveController.ObjToMove.Add(new MoveModel
@@ -149,19 +149,19 @@ public class DoubleRound : MonoBehaviour
             PosToMov = new Vector3(Cards[id].transform.position.x, Cards[id].transform.position.y + 75,
                            Cards[id].transform.position.z), Speed = 20
         });
-        cardPoint = MathModule.SpinModel.WinModel.DoubleCards[id];
-        WaitController.Wait(0.5f, _checkDoubleResults);
+        cardPoint = MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[id];
+        StateController.WaitController.Wait(0.5f, _checkDoubleResults);
     }
 
     private void _checkDoubleResults()
     {
         _doubleStep++;
-        if (MathModule.SpinModel.WinModel.DoubleCards[0] > cardPoint)
+        if (MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[0] > cardPoint)
         {
             print("Loose");
-            ButtonController.SetWin(0);
+            StateController.ButtonController.SetWin(0);
             CanWinTxt.text = "0";
-            SoundController.PlayAudio(22, 2);
+            StateController.SoundController.PlayAudio(22, 2);
 
             var crds = new Vector3(Cards[2].transform.position.x,
                 Cards[2].transform.position.y + 250 * _scale.x,
@@ -179,17 +179,17 @@ public class DoubleRound : MonoBehaviour
                         Cards[i].transform.position, crds)
                 });
             }
-          WaitController.Wait(0.05f,playSoundw);
-            WaitController.Wait(0.5f, ExitDouble);
+          StateController.WaitController.Wait(0.05f,playSoundw);
+            StateController.WaitController.Wait(0.5f, ExitDouble);
 
 
         }
 
-        if (MathModule.SpinModel.WinModel.DoubleCards[0] < cardPoint)
+        if (MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[0] < cardPoint)
         {
             print("Win");
-            ButtonController.SetWin(ButtonController.WinNum * 2);
-            CanWinTxt.text = (ButtonController.WinNum * 2).ToString();
+            StateController.ButtonController.SetWin(StateController.ButtonController.WinNum * 2);
+            CanWinTxt.text = (StateController.ButtonController.WinNum * 2).ToString();
             var crds = new Vector3(Cards[2].transform.position.x,
                 Cards[2].transform.position.y + 250 * _scale.x,
                 Cards[2].transform.position.z);
@@ -207,19 +207,19 @@ public class DoubleRound : MonoBehaviour
                         Cards[i].transform.position, crds)
                 });
             }
-          WaitController.Wait(0.05f,playSoundw);
-            SoundController.PlayAudio(22 + _doubleStep, 2);
+          StateController.WaitController.Wait(0.05f,playSoundw);
+            StateController.SoundController.PlayAudio(22 + _doubleStep, 2);
             if (_doubleStep >= 5)
             {
-                WaitController.Wait(0.5f, ExitDouble);
+                StateController.WaitController.Wait(0.5f, ExitDouble);
             }
             else
             {
-                WaitController.Wait(1, _startEnd);
+                StateController.WaitController.Wait(1, _startEnd);
             }
         }
 
-        if (MathModule.SpinModel.WinModel.DoubleCards[0] == cardPoint)
+        if (MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[0] == cardPoint)
         {
             print("Draw");
             var crds = new Vector3(Cards[2].transform.position.x,
@@ -239,21 +239,21 @@ public class DoubleRound : MonoBehaviour
                         Cards[i].transform.position, crds)
                 });
             }
-        WaitController.Wait(0.05f,playSoundw);
+        StateController.WaitController.Wait(0.05f,playSoundw);
             if (_doubleStep >= 4)
             {
-                WaitController.Wait(0.5f, ExitDouble);
+                StateController.WaitController.Wait(0.5f, ExitDouble);
             }
             else
             {
-                WaitController.Wait(1, _startEnd);
+                StateController.WaitController.Wait(1, _startEnd);
             }
         }
     }
 
       private void playSoundw()
       {
-    SoundController.PlayAudio(17, 0);
+    StateController.SoundController.PlayAudio(17, 0);
       }
 
     public void ExitDouble()
@@ -272,7 +272,7 @@ public class DoubleRound : MonoBehaviour
 
     private void _endExitDouble()
     {
-        if (ButtonController.WinNum > 0)
+        if (StateController.ButtonController.WinNum > 0)
         {
             ReadyToSpinState.TakeWin();
         }

@@ -1,5 +1,6 @@
 using UnityEngine;
-using Assets.Scripts.StateController;
+using static Assets.Scripts.StateController;
+using Assets.Scripts;
 
 public class FreeGameStartAnim : MonoBehaviour
 {
@@ -27,7 +28,7 @@ public class FreeGameStartAnim : MonoBehaviour
             if (gameObject.transform.localScale.x >= 1)
             {
                 _startShow = false;
-                WaitController.Wait(1.5f, _startEnd);
+                StateController.WaitController.Wait(1.5f, _startEnd);
             }
         }
         if (_endShow)
@@ -45,9 +46,9 @@ public class FreeGameStartAnim : MonoBehaviour
     public void StartShow()
     {
         gameObject.SetActive(true);
-        SoundController.PlayAudio(33, 0);
+        StateController.SoundController.PlayAudio(33, 0);
         SpriteAnimationController.StartAnimation(AnimGO,
-            InitilizeController.WinAnim, 0, true);
+            StateController.InitilizeController.WinAnim, 0, true);
         _startShow = true;
     }
 

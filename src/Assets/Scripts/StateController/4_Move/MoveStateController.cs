@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Assets.Scripts;
-using MathInitilize;
+using static MathInitilize;
 
 /// <summary>
 /// Manages the moving state of the reels: spinning, filling the reels with random or final symbols,
@@ -190,10 +190,10 @@ public class MoveStateController : MonoBehaviour, IState
 
                             if (_drumWillStop[i] && _drumSpriteSymbId[i] >= 0)
                             {
-                                DrumsImg[i][0].sprite = MathInitilize.SymbolDictionary[MathModule.SpinModel.AllDrums[i][_drumSpriteSymbId[i]]][0];
+                                DrumsImg[i][0].sprite = MathInitilize.SymbolDictionary[MathInitilize.MathModule.SpinModel.AllDrums[i][_drumSpriteSymbId[i]]][0];
                                 DrumsTransform[i][0].sizeDelta = DrumsImg[i][0].sprite.rect.size;
     
-                                if (MathModule.SpinModel.AllDrums[i][_drumSpriteSymbId[i]] == EnumSymbol.Wild && MathModule.SpinModel.CurrentState == EnumSpinState.ReSpin)
+                                if (MathInitilize.MathModule.SpinModel.AllDrums[i][_drumSpriteSymbId[i]] == EnumSymbol.Wild && MathInitilize.MathModule.SpinModel.CurrentState == EnumSpinState.ReSpin)
                                 {
                                     DrumsImg[i][0].sprite = StateController.WinAnimController.FreeGameBonusBlocksSprites[0];
                                 }
@@ -261,22 +261,22 @@ public class MoveStateController : MonoBehaviour, IState
 
         StateController.SoundController.PlayAudio((int)EnumMovAudio.Stop, (int)EnumAudioMixer.Sounds);
 
-        if (MathModule.SpinModel.AllDrums[drumId].Contains(EnumSymbol.Totem))
+        if (MathInitilize.MathModule.SpinModel.AllDrums[drumId].Contains(EnumSymbol.Totem))
         {
             StateController.SoundController.PlayAudio((int)EnumMovAudio.TotemStop, (int)EnumAudioMixer.Sounds, false);
         }
 
-        if (MathModule.SpinModel.AllDrums[drumId].Contains(EnumSymbol.Girl))
+        if (MathInitilize.MathModule.SpinModel.AllDrums[drumId].Contains(EnumSymbol.Girl))
         {
             StateController.SoundController.PlayAudio((int)EnumMovAudio.GirlStop, (int)EnumAudioMixer.Sounds, false);
         }
 
-        if (MathModule.SpinModel.AllDrums[drumId].Contains(EnumSymbol.Crystal))
+        if (MathInitilize.MathModule.SpinModel.AllDrums[drumId].Contains(EnumSymbol.Crystal))
         {
             StateController.SoundController.PlayAudio((int)EnumMovAudio.CrystalStop, (int)EnumAudioMixer.Sounds, false);
         }
 
-        if (drumId == 0 && MathModule.SpinModel.AllDrums[0].Contains(EnumSymbol.Wild) && MathModule.SpinModel.CurrentState == EnumSpinState.Standart)
+        if (drumId == 0 && MathInitilize.MathModule.SpinModel.AllDrums[0].Contains(EnumSymbol.Wild) && MathInitilize.MathModule.SpinModel.CurrentState == EnumSpinState.Standart)
         {
             StateController.SoundController.PlayAudio((int)EnumMovAudio.WildStop, (int)EnumAudioMixer.Sounds, false);
         }
@@ -286,18 +286,18 @@ public class MoveStateController : MonoBehaviour, IState
             var totemCount = 0;
             var girlCount = 0;
 
-            for (var i = 0; i < MathModule.SpinModel.AllDrums.Count - 1; i++)
+            for (var i = 0; i < MathInitilize.MathModule.SpinModel.AllDrums.Count - 1; i++)
             {
                 if (i == 1 || i == 3)
                 {
                     continue;
                 }
             
-                if (MathModule.SpinModel.AllDrums[i].Contains(EnumSymbol.Totem))
+                if (MathInitilize.MathModule.SpinModel.AllDrums[i].Contains(EnumSymbol.Totem))
                 {
                     totemCount++;
                 }
-                else if (MathModule.SpinModel.AllDrums[i].Contains(EnumSymbol.Girl))
+                else if (MathInitilize.MathModule.SpinModel.AllDrums[i].Contains(EnumSymbol.Girl))
                 {
                     girlCount++;
                 }
@@ -371,18 +371,18 @@ public class MoveStateController : MonoBehaviour, IState
 
     private void _mathInit()
     {
-        MathModule.SpinModel.Bet = StateController.ButtonController.BetNum;
-        MathModule.SpinModel.Lines = StateController.ButtonController.LinesCountNum;
-        MathModule.SpinMath();
+        MathInitilize.MathModule.SpinModel.Bet = StateController.ButtonController.BetNum;
+        MathInitilize.MathModule.SpinModel.Lines = StateController.ButtonController.LinesCountNum;
+        MathInitilize.MathModule.SpinMath();
     }
 
     private void _freeBonusSetSymb()
     {
-        for (var i = 0; i < MathModule.SpinModel.AllDrums.Count; i++)
+        for (var i = 0; i < MathInitilize.MathModule.SpinModel.AllDrums.Count; i++)
         {
-            for (var j = 0; j < MathModule.SpinModel.AllDrums[i].Count; j++)
+            for (var j = 0; j < MathInitilize.MathModule.SpinModel.AllDrums[i].Count; j++)
             {
-                DrumsImg[i][j + 1].sprite = MathInitilize.SymbolDictionary[MathModule.SpinModel.AllDrums[i][j]][0];
+                DrumsImg[i][j + 1].sprite = MathInitilize.SymbolDictionary[MathInitilize.MathModule.SpinModel.AllDrums[i][j]][0];
                 DrumsTransform[i][j + 1].sizeDelta = DrumsImg[i][j + 1].sprite.rect.size;
             }
         }
@@ -451,13 +451,13 @@ public class MoveStateController : MonoBehaviour, IState
         _mathInit();
 
         print("********************");
-        print("Current state : " + MathModule.SpinModel.CurrentState);
-        print("New state : " + MathModule.SpinModel.WinModel.NewState);
-        print("Total Win : " + MathModule.SpinModel.WinModel.TotalWin);
-        print("Bonus : " + MathModule.SpinModel.WinModel.IsBonus);
+        print("Current state : " + MathInitilize.MathModule.SpinModel.CurrentState);
+        print("New state : " + MathInitilize.MathModule.SpinModel.WinModel.NewState);
+        print("Total Win : " + MathInitilize.MathModule.SpinModel.WinModel.TotalWin);
+        print("Bonus : " + MathInitilize.MathModule.SpinModel.WinModel.IsBonus);
         print("********************");
 
-        switch (MathModule.SpinModel.CurrentState)
+        switch (MathInitilize.MathModule.SpinModel.CurrentState)
         {
             case EnumSpinState.Standart:
             case EnumSpinState.FreeGame:

@@ -167,7 +167,7 @@ public class ButtonController : MonoBehaviour
 
 
         StateController.WinAnimController.LinesObjects[LinesCountNum - 1].SetActive(true);
-        StateController.SpriteAnimationController.StartAnimation(StateController.WinAnimController.LinesObjects[LinesCountNum - 1], StateController.WinAnimController.Lines[LinesCountNum - 1], speed: 2, notEnd: false, count: 2);
+        StateController.SpriteAnimationController.StartAnimation(StateController.WinAnimController.LinesObjects[LinesCountNum - 1], StateController.WinAnimController.Lines[LinesCountNum - 1], delay: 2, loop: false, action: 2);
         SetTotalBet(LinesCountNum * BetNum);
     }
 
