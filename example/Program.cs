@@ -235,6 +235,7 @@ public class Game
                 Input.Down = KeyCode.Escape;
                 PlayerLoop.Frame();
                 Input.Up = KeyCode.Escape;
+                PlayerLoop.Frame();
                 break;
             case "wait" when number >= 0:
                 wait = number;
@@ -279,11 +280,14 @@ public class Game
     private static T Private<T>(object owner, string field) =>
         (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
 
-    /// <summary>True while anything moves on screen or towards a follow-up, counts, animates once or waits on the clock.</summary>
+    /// <summary>
+    /// True while anything moves on screen or towards a follow-up, counts, animates once or waits on the clock.
+    /// Two moves of one object pull against each other and never end: they are not waited for.
+    /// </summary>
     public bool Busy()
     {
         var win = StateController.WinAnimController;
-        return PlayerLoop.Pending > 0 || StateController.MoveController.ObjToMove.Any(move => move.Obj.activeInHierarchy || move.PlayAction || move.StartShowBonus || move.Crystals) ||
+        return PlayerLoop.Pending > 0 || StateController.MoveController.ObjToMove.Any(move => (move.Obj.activeInHierarchy || move.PlayAction || move.StartShowBonus || move.Crystals) && StateController.MoveController.ObjToMove.Count(other => other.Obj == move.Obj) == 1) ||
                StateController.CurrentState == StateController.EnumStateType.MoveDrums ||
                Private<List<bool>>(StateController.SpriteAnimationController, "_loop").Contains(false) ||
                Private<bool>(StateController.ReadyToSpinState, "_gettingMoney") || Private<bool>(win.BonusController, "_gettingMoney") ||
