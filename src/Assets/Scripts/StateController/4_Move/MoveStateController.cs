@@ -411,7 +411,7 @@ public class MoveStateController : MonoBehaviour, IState
                 var temp = StateController.WinAnimController.FreeGameBonusBlocksSprites.GetRange(9, 15);
                 temp.Add(StateController.WinAnimController.FreeGameBonusBlocksSprites[0]);
 
-                StateController.SpriteAnimationController.StartAnimation(StateController.WinAnimController.FreeGameBonusBlocks[i], temp, 1);
+                StateController.SpriteAnimationController.StartAnimation(StateController.WinAnimController.FreeGameBonusBlocks[i], temp, 1, false, false, 1);
                 StateController.WaitController.Wait(0.35f, _openWalls);
                 return;
             }
