@@ -33,7 +33,6 @@ namespace UnityEngine
             var distance = Distance(current, target);
             return distance <= maxDistanceDelta || distance == 0 ? target : current + (target - current) / distance * maxDistanceDelta;
         }
-        public override string ToString() => $"({x:0.0}, {y:0.0}, {z:0.0})";
     }
 
     public struct Quaternion
@@ -155,7 +154,6 @@ namespace UnityEngine
             position = world;
         }
 
-        public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
 
         public void SetAsFirstSibling()
@@ -186,9 +184,8 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class Coroutine
