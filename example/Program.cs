@@ -225,7 +225,6 @@ public class Game
         var index = (int)number;
         var bonus = StateController.WinAnimController.BonusController;
         var table = StateController.ReadyToSpinState.DoubleRoundController;
-        var underMenu = _menu.activeInHierarchy;
         Action click = null;
         GameObject target = null;
         float wait = 0;
@@ -268,10 +267,9 @@ public class Game
                 (target, click) = button;
                 if (name == "continue" && !target.GetComponent<Button>().enabled) target = null;
                 if (name.StartsWith("page") && !StateController.ButtonController.Infoscreen.InfoShowing) target = null;
-                underMenu &= target != null && target.transform.parent != _menu.transform;
                 break;
         }
-        if (underMenu && target != null) target = null;
+        if (target != null && _menu.activeInHierarchy && target.transform.parent != _menu.transform) target = null;
         if (target != null && target.activeInHierarchy) click();
         Run(wait);
         return Screen();

@@ -70,7 +70,8 @@ public class JobTests
     public void Spin()
     {
         using var scene = new Scene(1);
-        var before = scene.Do(scene.FirstSpin().Contains("Win 0") ? "wait 0" : "spin");
+        Assert.NotEqual(0, Number(scene.FirstSpin(), "Win"));
+        var before = scene.Do("spin");
         var after = scene.Do("spin");
         Assert.Equal(Number(before, "Balance") - 20, Number(after, "Balance"));
         Assert.Equal(Number(before, "Jackpot") + 40, Number(after, "Jackpot"));
@@ -81,10 +82,10 @@ public class JobTests
         Assert.True(File.Exists(Path.Combine(scene.Folder, "SaveFile.trl")));
 
         scene.Do("spin");
-        for (var i = 0; i < 9; i++) scene.Do("bet");
-        var broke = scene.Do("spin");
+        var broke = "";
+        for (var i = 0; i < 9; i++) broke = scene.Do("bet");
         Assert.Equal(20000, Number(broke, "Total bet"));
-        Assert.Equal(broke, scene.Do("spin").Replace("> spin", ""));
+        Assert.Equal(broke, scene.Do("spin"));
     }
 
     [Fact]
@@ -102,7 +103,8 @@ public class JobTests
     public void Bet()
     {
         using var scene = new Scene(1);
-        Assert.Equal(1, Number(scene.Do(scene.FirstSpin().Contains("Win 0") ? "wait 0" : "bet"), "Bet"));
+        Assert.NotEqual(0, Number(scene.FirstSpin(), "Win"));
+        Assert.Equal(1, Number(scene.Do("bet"), "Bet"));
         scene.Do("spin");
         var bets = new List<int>();
         for (var i = 0; i < 10; i++)
@@ -246,7 +248,7 @@ public class JobTests
     /// </summary>
     private static int SpinUntil(Scene scene, System.Action<bool> frame, System.Func<bool> found)
     {
-        for (var spin = 0; spin < 20 && (scene.Math.SpinModel.CurrentState.ToString() != "Standart" || scene.Math.SpinModel.WinModel.NewState.ToString() != "Standart"); spin++)
+        for (var spin = 0; spin < 20 && (SpinState(scene) != "Standart" || scene.Math.SpinModel.WinModel.NewState.ToString() != "Standart"); spin++)
             scene.Do("spin");
         var balance = 0;
         for (var spin = 0; spin < 80 && !found(); spin++)
