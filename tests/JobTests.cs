@@ -163,7 +163,7 @@ public class JobTests
     [Fact]
     public void Double()
     {
-        using var scene = new Scene(1);
+        using var scene = new Scene(23);
         var win = Number(scene.FirstSpin(), "Win");
         var balance = Number(scene.Do("wait 0"), "Balance");
         var screen = scene.Do("double");
@@ -173,10 +173,10 @@ public class JobTests
             var cards = (List<int>)scene.Math.SpinModel.WinModel.DoubleCards;
             Assert.EndsWith("_" + cards[0].ToString("00"), table.CardsImg[0].sprite.name);
             Assert.Equal(2 * win, Number(screen, "can win"));
-            table.ClickCard(1);
+            table.ClickCard(3);
             var shown = Enumerable.Range(0, 5).Select(card => (string)table.CardsImg[card].sprite.name).ToList();
             Assert.Equal(5, shown.Distinct().Count());
-            win = cards[1] > cards[0] ? 2 * win : cards[1] < cards[0] ? 0 : win;
+            win = cards[3] > cards[0] ? 2 * win : cards[3] < cards[0] ? 0 : win;
             screen = scene.Do("wait 0");
             Assert.True(round <= 5);
         }

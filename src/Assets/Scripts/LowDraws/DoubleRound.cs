@@ -139,7 +139,7 @@ public class DoubleRound : MonoBehaviour
                 rndCh = Random.Range(0, 4);
             }
             while (_repeatList.Contains("" + rndCh + "" + MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[i]));
-            _repeatList.Add("" + rndCh + "" + MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[0]);
+            _repeatList.Add("" + rndCh + "" + MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[i]);
             CardsImg[i].sprite = AllCardsSprites[rndCh][MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[i]];
         }
 
