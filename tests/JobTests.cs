@@ -70,14 +70,19 @@ public class JobTests
     public void Spin()
     {
         using var scene = new Scene(1);
-        Assert.NotEqual(0, Number(scene.FirstSpin(), "Win"));
+        scene.Do("new");
+        Assert.DoesNotContain("Bonus round", scene.Do("spin"));
         var before = scene.Do("spin");
+        Assert.Equal(0, Number(before, "Win"));
         var after = scene.Do("spin");
         Assert.Equal(Number(before, "Balance") - 20, Number(after, "Balance"));
         Assert.Equal(Number(before, "Jackpot") + 40, Number(after, "Jackpot"));
         Assert.Equal(scene.Math.SpinModel.WinModel.TotalWin, Number(after, "Win"));
         Assert.True(Number(after, "Win") > 0);
         ShowsTheDrums(scene);
+        foreach (var drum in (IEnumerable<dynamic>)scene.State("MoveDrumsState").Drums)
+            for (var symbol = 1; symbol < 5; symbol++)
+                Assert.Equal(200, drum[symbol - 1].transform.position.y - drum[symbol].transform.position.y, 3);
         Assert.Equal("ReadyToSpin", scene.CurrentState);
         Assert.True(File.Exists(Path.Combine(scene.Folder, "SaveFile.trl")));
 
@@ -122,7 +127,8 @@ public class JobTests
         using var scene = new Scene(2);
         scene.FirstSpin();
         scene.Do("spin");
-        Assert.Equal(1, Number(scene.Do("lines"), "Lines"));
+        var first = scene.Do("lines");
+        Assert.Equal((1, 0), (Number(first, "Lines"), Number(first, "Win")));
         scene.Do("lines");
         scene.Buttons.LineClick();
         Assert.True(scene.Win.LinesObjects[2].activeSelf);
@@ -163,7 +169,7 @@ public class JobTests
     [Fact]
     public void Double()
     {
-        using var scene = new Scene(23);
+        using var scene = new Scene(64);
         var win = Number(scene.FirstSpin(), "Win");
         var balance = Number(scene.Do("wait 0"), "Balance");
         var screen = scene.Do("double");
@@ -218,10 +224,9 @@ public class JobTests
     [Fact]
     public void BonusGame()
     {
-        using var scene = new Scene(1);
+        using var scene = new Scene(49);
         scene.Do("new");
         var win = Number(scene.Do("spin"), "Win");
-        Assert.False(scene.Math.asd);
         var bonus = scene.Win.BonusController;
         Assert.Contains("Bonus round 1, walls: closed closed closed", scene.Do("wait 0"));
         Assert.Contains("Bonus round 2", scene.Do("wall " + ((List<int>)scene.Math.SpinModel.WinModel.FirstStepBonus).IndexOf(0)));
@@ -243,13 +248,10 @@ public class JobTests
 
     /// <summary>
     /// Spins, taking each win first, and watches every frame of each spin, told whether a new spin (a new MathModule matrix)
-    /// began in it, until the check says that it found what it looks for; first the series that the first spin's bonus
-    /// search (MathModule.asd) may have left half played are played out. Returns the balance before the spin that found it.
+    /// began in it, until the check says that it found what it looks for. Returns the balance before the spin that found it.
     /// </summary>
     private static int SpinUntil(Scene scene, System.Action<bool> frame, System.Func<bool> found)
     {
-        for (var spin = 0; spin < 20 && (SpinState(scene) != "Standart" || scene.Math.SpinModel.WinModel.NewState.ToString() != "Standart"); spin++)
-            scene.Do("spin");
         var balance = 0;
         for (var spin = 0; spin < 80 && !found(); spin++)
         {
@@ -289,7 +291,7 @@ public class JobTests
     [Fact]
     public void FreeBonus()
     {
-        using var scene = new Scene(9);
+        using var scene = new Scene(63);
         scene.FirstSpin();
         int spins = 0, walls = 0;
         var total = "";
@@ -315,7 +317,7 @@ public class JobTests
     [Fact]
     public void FreeGame()
     {
-        using var scene = new Scene(1);
+        using var scene = new Scene(41);
         scene.FirstSpin();
         var spins = 0;
         var splashFirst = false;

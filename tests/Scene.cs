@@ -60,14 +60,13 @@ public sealed class Scene : AssemblyLoadContext, IDisposable
             frame.Invoke(null, null);
     }
 
-    /// <summary>Starts a new game and plays the bonus game that its first spin brings (MathModule.asd); its win is left pending.</summary>
+    /// <summary>Starts a new game and spins until a win is left pending.</summary>
     public string FirstSpin()
     {
-        Do("new");
-        Do("spin");
-        foreach (var command in new[] { "wall 0", "wall 1", "wall 2", "vase 0", "vase 1", "vase 2", "vase 3" })
-            Do(command);
-        return Do("final 0");
+        var screen = Do("new");
+        for (var spin = 0; spin < 20 && Number(screen, "Win") == 0; spin++)
+            screen = Do("spin");
+        return screen;
     }
 
     public dynamic Component(dynamic owner, string type) =>

@@ -31,7 +31,7 @@ public class MathModule:MonoBehaviour
     private CoodModel _wildCood;
     private int _totalWinTmp;
 
-    public bool asd = true;
+    public bool asd = false;
 
     /// <summary>
     /// Initilize matrix while scene awake

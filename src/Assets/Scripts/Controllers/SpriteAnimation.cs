@@ -149,7 +149,7 @@ public class SpriteAnimation : MonoBehaviour
                 _delayList.RemoveAt(i);
                 _delaytemp.RemoveAt(i);
                 _playing.RemoveAt(i);
-                if (GO.name.Contains("Line"))
+                if (GO.name.Contains("Line") && StateController.CurrentState == StateController.EnumStateType.ShowWinAnim)
                 {
                     StateController.WinAnimController.ShowLineAnim();
                 }

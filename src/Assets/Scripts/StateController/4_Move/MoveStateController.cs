@@ -105,9 +105,10 @@ public class MoveStateController : MonoBehaviour, IState
                 switch (_springStatus[i])
                 {
                     case 0:
+                        var springSpeed = CurrentSpringSpeed[i];
                         for (var j = 0; j < Drums[i].Count; j++)
                         {
-                            Drums[i][j].transform.position = new Vector2(Drums[i][j].transform.position.x, Drums[i][j].transform.position.y + CurrentSpringSpeed[i]);
+                            Drums[i][j].transform.position = new Vector2(Drums[i][j].transform.position.x, Drums[i][j].transform.position.y + springSpeed);
 
                             if (CurrentSpringSpeed[i] > 10)
                             {
