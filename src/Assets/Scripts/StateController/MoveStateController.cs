@@ -9,9 +9,6 @@ using static MathInitilize;
 /// <summary>
 /// Manages the moving state of the reels: spinning, filling the reels with random or final symbols,
 /// stopping them one by one with a spring animation and handing over to the win animation state.
-/// <para> -BehavioursPath : Assets/Scripts/StateController/4_Move/MoveStateController.cs</para>
-/// <para> -Public Data : DrumObj, Drums, DrumsImg, DrumsTransform, SpeedDelay, MaxSpeedRange, CurrentSpeedRange, CurrentSpringSpeed</para>
-/// <para> -Private Data : _deltaTimeUpdate, _moveDrums, _drumFirstObj, _drumSpriteSymbId, _moveDrumStatus, _drumWillStop, _springStatus, _heightDrumObj, _endCoodY, _scale</para>
 /// </summary>
 public class MoveStateController : MonoBehaviour, IState
 {
