@@ -289,7 +289,7 @@ public class Game
                StateController.CurrentState == StateController.EnumStateType.MoveDrums ||
                Private<List<bool>>(StateController.SpriteAnimationController, "_loop").Contains(false) ||
                Private<bool>(StateController.ReadyToSpinState, "_gettingMoney") || Private<bool>(win.BonusController, "_gettingMoney") ||
-               new MonoBehaviour[] { win.FreeFreeGameStartAnimContrl, win.BigWinAnimation }.Any(splash => Private<bool>(splash, "_startShow") || Private<bool>(splash, "_endShow"));
+               new MonoBehaviour[] { win.FreeGameAnimation, win.BigWinAnimation }.Any(splash => Private<bool>(splash, "_startShow") || Private<bool>(splash, "_endShow"));
     }
 
     /// <summary>Runs at least the given seconds, then until the game waits for the player (with auto play on, at least AutoCap seconds).</summary>
@@ -357,7 +357,7 @@ public class Game
             screen.AppendLine("Bonus round 3, choices: " + string.Join(" ", Many(2, k => bonus.FinalGO[k].activeSelf ? "closed" : bonus.FinalTxt[k].enabled ? "x" + bonus.FinalTxt[k].text : "-")));
         if (bonus.WinTxt.gameObject.activeInHierarchy)
             screen.AppendLine($"Bonus win {bonus.WinTxt.text}");
-        foreach (var splash in new MonoBehaviour[] { win.FreeFreeGameStartAnimContrl, win.BigWinAnimation }.Where(splash => splash.gameObject.activeSelf))
+        foreach (var splash in new MonoBehaviour[] { win.FreeGameAnimation, win.BigWinAnimation }.Where(splash => splash.gameObject.activeSelf))
             screen.AppendLine($"Shown: {splash.GetType().Name}");
         return screen.ToString().TrimEnd();
     }

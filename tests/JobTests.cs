@@ -324,7 +324,7 @@ public class JobTests
         var total = "";
         var balance = SpinUntil(scene, fresh =>
         {
-            splashFirst |= spins == 0 && scene.Win.FreeFreeGameStartAnimContrl.gameObject.activeSelf;
+            splashFirst |= spins == 0 && scene.Win.FreeGameAnimation.gameObject.activeSelf;
             if (fresh && SpinState(scene) == "FreeGame")
             {
                 spins++;

@@ -40,7 +40,7 @@ public class ShowWinAnimController : MonoBehaviour, IState
     public List<Sprite> Line17;
     public List<Sprite> Line18;
     public List<Sprite> Line19;
-    private List<string> _animTmpLeList = new List<string>();
+    private List<string> _animatedSymbols = new List<string>();
     public GameObject CrystalBS;
     private int _currentCrystalBS;
 
@@ -49,7 +49,7 @@ public class ShowWinAnimController : MonoBehaviour, IState
 
 
     public Bonus BonusController;
-    public FreeGameStartAnim FreeFreeGameStartAnimContrl;
+    public FreeGameStartAnim FreeGameAnimation;
     public BigWinStartAnim BigWinAnimation;
 
 
@@ -233,7 +233,7 @@ public class ShowWinAnimController : MonoBehaviour, IState
                         StateController.SpriteAnimationController.StartAnimation(ReSpinWild, animationFrame, 4, false,
                             false, 2);
 
-                        FreeFreeGameStartAnimContrl.StartShow();
+                        FreeGameAnimation.StartShow();
                         break;
                     case EnumSpinState.FreeBonus:
                         var animationFrame1 = MathInitilize.SymbolDictionary[EnumSymbol.Wild].GetRange(0, 10);
@@ -440,7 +440,7 @@ public class ShowWinAnimController : MonoBehaviour, IState
         {
             if (!LinesObjects[MathInitilize.MathModule.SpinModel.WinModel.WinLineId[i]].activeSelf)
             {
-                _animTmpLeList = new List<string>();
+                _animatedSymbols = new List<string>();
                 LinesObjects[MathInitilize.MathModule.SpinModel.WinModel.WinLineId[i]].SetActive(true);
                 StateController.SpriteAnimationController.StartAnimation(
                     LinesObjects[MathInitilize.MathModule.SpinModel.WinModel.WinLineId[i]],
@@ -481,9 +481,9 @@ public class ShowWinAnimController : MonoBehaviour, IState
                 for (int j = 0; j < MathInitilize.MathModule.SpinModel.WinModel.WinLineIdCount[i]; j++)
                 {
                     var item = MathInitilize.MathModule.WinCoods[MathInitilize.MathModule.SpinModel.WinModel.WinLineId[i]][j];
-                    if (!_animTmpLeList.Contains(string.Empty + i + string.Empty + j))
+                    if (!_animatedSymbols.Contains(string.Empty + i + string.Empty + j))
                     {
-                        _animTmpLeList.Add(string.Empty + i + string.Empty + j);
+                        _animatedSymbols.Add(string.Empty + i + string.Empty + j);
                         if (MathInitilize.MathModule.SpinModel.AllDrums[item.y][item.x] == EnumSymbol.Wild)
                         {
                             var animationFrames = new List<Sprite>();
@@ -558,10 +558,10 @@ public class ShowWinAnimController : MonoBehaviour, IState
                         }
 
                         _lastPosCrystal = StateController.MoveDrumsState.Drums[i][j + 1].transform.position;
-                        for (int crystalIst = 1; crystalIst < 6; crystalIst++)
+                        for (int crystalNum = 1; crystalNum < 6; crystalNum++)
                         {
                             StateController.WaitController.Wait(
-                                UnityEngine.Random.Range(1, 15) / 100f * crystalIst, _createCrystal);
+                                UnityEngine.Random.Range(1, 15) / 100f * crystalNum, _createCrystal);
                         }
 
                         StateController.SoundController.PlayAudio(28, 2);
@@ -585,11 +585,11 @@ public class ShowWinAnimController : MonoBehaviour, IState
         myGameObject.transform.SetParent(StarGem.transform.parent);
         myGameObject.transform.position = _lastPosCrystal;
 
-        var trenPos =
+        var waypoint =
             (StarGem.transform.position + myGameObject.transform.position) /
             (UnityEngine.Random.Range(18, 28) / 10f);
-        trenPos = new Vector3(trenPos.x, trenPos.y + UnityEngine.Random.Range(-100, 100),
-            trenPos.z);
+        waypoint = new Vector3(waypoint.x, waypoint.y + UnityEngine.Random.Range(-100, 100),
+            waypoint.z);
         StateController.MoveController.ObjToMove.Add(new MoveModel
         {
             Crystals = true,
@@ -597,10 +597,10 @@ public class ShowWinAnimController : MonoBehaviour, IState
             DoubleVector = true,
             SecondCood = StarGem.transform.position,
             Obj = myGameObject,
-            PosToMov = trenPos,
+            PosToMov = waypoint,
             Resize = true,
             Speed =
-                0.05f * Vector3.Distance(myGameObject.transform.position, trenPos)
+                0.05f * Vector3.Distance(myGameObject.transform.position, waypoint)
         });
     }
 
@@ -638,7 +638,7 @@ public class ShowWinAnimController : MonoBehaviour, IState
     public void StartState()
     {
         gameObject.SetActive(true);
-        _animTmpLeList = new List<string>();
+        _animatedSymbols = new List<string>();
         _startCheckNewState(true);
 
         if (MathInitilize.MathModule.SpinModel.WinModel.TotalWin / (MathInitilize.MathModule.SpinModel.Bet * 1.0f) > 5000)

@@ -53,24 +53,24 @@ public class MathModule:MonoBehaviour
     public void DoubleMath()
     {
         SpinModel.WinModel.DoubleCards = new List<int>() {0, 0, 0, 0, 0};
-        var cardLession = Random.Range(1, 12);
-        SpinModel.WinModel.DoubleCards[0] = cardLession;
+        var dealerCard = Random.Range(1, 12);
+        SpinModel.WinModel.DoubleCards[0] = dealerCard;
         var cards = new List<int> {1, 2, 3, 4};
         var cardID = Random.Range(0, cards.Count);
-        SpinModel.WinModel.DoubleCards[cards[cardID]] = Random.Range(0, cardLession);
+        SpinModel.WinModel.DoubleCards[cards[cardID]] = Random.Range(0, dealerCard);
         cards.RemoveAt(cardID);
         cardID = Random.Range(0, cards.Count);
-        SpinModel.WinModel.DoubleCards[cards[cardID]] = Random.Range(cardLession + 1, 13);
+        SpinModel.WinModel.DoubleCards[cards[cardID]] = Random.Range(dealerCard + 1, 13);
         cards.RemoveAt(cardID);
         cardID = Random.Range(0, cards.Count);
         SpinModel.WinModel.DoubleCards[cards[cardID]] = Random.Range(0, 13);
         cards.RemoveAt(cardID);
-        var tmpCardLession = Random.Range(0, 13);
+        var lastCard = Random.Range(0, 13);
         do
         {
-            tmpCardLession = Random.Range(0, 13);
-        } while (SpinModel.WinModel.DoubleCards.Contains(tmpCardLession));
-        SpinModel.WinModel.DoubleCards[cards[0]] = tmpCardLession;
+            lastCard = Random.Range(0, 13);
+        } while (SpinModel.WinModel.DoubleCards.Contains(lastCard));
+        SpinModel.WinModel.DoubleCards[cards[0]] = lastCard;
     }
 
     /// <summary>
@@ -81,35 +81,35 @@ public class MathModule:MonoBehaviour
         switch (SpinModel.WinModel.BonusStep)
         {
             case 0:
-                var lession = new List<int> {0, 1, 2};
+                var slots = new List<int> {0, 1, 2};
                 SpinModel.WinModel.FirstStepBonus = new List<int> {0, 0, 0};
 
-                var cardID = Random.Range(0, lession.Count);
-                SpinModel.WinModel.FirstStepBonus[lession[cardID]] = 0;
-                lession.RemoveAt(cardID);
+                var slotID = Random.Range(0, slots.Count);
+                SpinModel.WinModel.FirstStepBonus[slots[slotID]] = 0;
+                slots.RemoveAt(slotID);
 
-                cardID = Random.Range(0, lession.Count);
-                SpinModel.WinModel.FirstStepBonus[lession[cardID]] = 1;
-                lession.RemoveAt(cardID);
+                slotID = Random.Range(0, slots.Count);
+                SpinModel.WinModel.FirstStepBonus[slots[slotID]] = 1;
+                slots.RemoveAt(slotID);
 
-                SpinModel.WinModel.FirstStepBonus[lession[0]] = Random.Range(1, 3);
+                SpinModel.WinModel.FirstStepBonus[slots[0]] = Random.Range(1, 3);
                 break;
             case 1:
-                lession = new List<int> {0, 1, 2, 3};
+                slots = new List<int> {0, 1, 2, 3};
                 SpinModel.WinModel.SecondStepBonus = new List<int> {0, 0, 0, 0};
 
-                cardID = Random.Range(0, lession.Count);
-                SpinModel.WinModel.SecondStepBonus[lession[cardID]] = 0;
-                lession.RemoveAt(cardID);
+                slotID = Random.Range(0, slots.Count);
+                SpinModel.WinModel.SecondStepBonus[slots[slotID]] = 0;
+                slots.RemoveAt(slotID);
 
-                cardID = Random.Range(0, lession.Count);
-                SpinModel.WinModel.SecondStepBonus[lession[cardID]] = 1;
-                lession.RemoveAt(cardID);
+                slotID = Random.Range(0, slots.Count);
+                SpinModel.WinModel.SecondStepBonus[slots[slotID]] = 1;
+                slots.RemoveAt(slotID);
 
-                SpinModel.WinModel.SecondStepBonus[lession[0]] = Random.Range(1, 3);
-                lession.RemoveAt(0);
-                SpinModel.WinModel.SecondStepBonus[lession[0]] = Random.Range(1, 3);
-                lession.RemoveAt(0);
+                SpinModel.WinModel.SecondStepBonus[slots[0]] = Random.Range(1, 3);
+                slots.RemoveAt(0);
+                SpinModel.WinModel.SecondStepBonus[slots[0]] = Random.Range(1, 3);
+                slots.RemoveAt(0);
                 break;
             case 2:
                 SpinModel.WinModel.ThirdStepBonus = new List<int> {0, 0};

@@ -201,11 +201,11 @@ public class ReadyToSpinController : MonoBehaviour, IState
             PosToMov = StateController.WinAnimController.MainBlock.transform.position + new Vector3(0, 500, 0),
             Speed = 10f,
             PlayAction = true,
-            Action = _changeParent
+            Action = _clearMainBlockText
         });
     }
 
-    private void _changeParent()
+    private void _clearMainBlockText()
     {
         StateController.WinAnimController.MainBlock.transform.GetChild(0).GetComponent<Text>().text = string.Empty;
     }

@@ -133,11 +133,11 @@ public class SpriteAnimation : MonoBehaviour
         _playing.Add(0);
     }
 
-    public void StopAnimation(GameObject animList)
+    public void StopAnimation(GameObject animTarget)
     {
         for (int i = 0; i < _animationTarget.Count; i++)
         {
-            if (_animationTarget[i] == animList)
+            if (_animationTarget[i] == animTarget)
             {
                 if(_loop[i])_animationComponentTarget[i].sprite = _animationList[i][0];
                 _loop.RemoveAt(i);
@@ -184,11 +184,11 @@ public class SpriteAnimation : MonoBehaviour
         }
     }
 
-    public void ChangeLoop(GameObject animList)
+    public void ChangeLoop(GameObject animTarget)
     {
         for (int i = 0; i < _animationTarget.Count; i++)
         {
-            if (_animationTarget[i] == animList)
+            if (_animationTarget[i] == animTarget)
             {
                 _loop[i] = !_loop[i]; 
             }

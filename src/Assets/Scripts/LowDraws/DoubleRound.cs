@@ -103,9 +103,9 @@ public class DoubleRound : MonoBehaviour
         MathInitilize.MathModule.DoubleMath();
         ReadyToSpinState.PlayerAction = true;
         CanWinTxt.text = (StateController.ButtonController.WinNum * 2).ToString();
-        var rndCh = Random.Range(0, 4);
-        _repeatList.Add("" + rndCh + "" + MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[0]);
-        CardsImg[0].sprite = AllCardsSprites[rndCh][MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[0]];
+        var suit = Random.Range(0, 4);
+        _repeatList.Add("" + suit + "" + MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[0]);
+        CardsImg[0].sprite = AllCardsSprites[suit][MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[0]];
         gameObject.SetActive(true);
         for (var i = 0; i < Cards.Count; i++)
         {
@@ -133,14 +133,14 @@ public class DoubleRound : MonoBehaviour
         _canClick = false;
         for (var i = 1; i < Cards.Count; i++)
         {
-            int rndCh;
+            int suit;
             do
             {
-                rndCh = Random.Range(0, 4);
+                suit = Random.Range(0, 4);
             }
-            while (_repeatList.Contains("" + rndCh + "" + MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[i]));
-            _repeatList.Add("" + rndCh + "" + MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[i]);
-            CardsImg[i].sprite = AllCardsSprites[rndCh][MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[i]];
+            while (_repeatList.Contains("" + suit + "" + MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[i]));
+            _repeatList.Add("" + suit + "" + MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[i]);
+            CardsImg[i].sprite = AllCardsSprites[suit][MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[i]];
         }
 
         MoveController.ObjToMove.Add(new MoveModel
@@ -163,7 +163,7 @@ public class DoubleRound : MonoBehaviour
             CanWinTxt.text = "0";
             StateController.SoundController.PlayAudio(22, 2);
 
-            var crds = new Vector3(Cards[2].transform.position.x,
+            var startPos = new Vector3(Cards[2].transform.position.x,
                 Cards[2].transform.position.y + 250 * _scale.x,
                 Cards[2].transform.position.z);
             for (var i = 0; i < Cards.Count; i++)
@@ -173,13 +173,13 @@ public class DoubleRound : MonoBehaviour
                 {
                     Obj = Cards[i],
                     PosToMov =
-                        crds,
+                        startPos,
                     Speed = 0.075f *
                       Vector2.Distance(
-                        Cards[i].transform.position, crds)
+                        Cards[i].transform.position, startPos)
                 });
             }
-          StateController.WaitController.Wait(0.05f,playSoundw);
+          StateController.WaitController.Wait(0.05f,_playCardSound);
             StateController.WaitController.Wait(0.5f, ExitDouble);
 
 
@@ -190,7 +190,7 @@ public class DoubleRound : MonoBehaviour
             print("Win");
             StateController.ButtonController.SetWin(StateController.ButtonController.WinNum * 2);
             CanWinTxt.text = (StateController.ButtonController.WinNum * 2).ToString();
-            var crds = new Vector3(Cards[2].transform.position.x,
+            var startPos = new Vector3(Cards[2].transform.position.x,
                 Cards[2].transform.position.y + 250 * _scale.x,
                 Cards[2].transform.position.z);
             for (var i = 0; i < Cards.Count; i++)
@@ -200,14 +200,14 @@ public class DoubleRound : MonoBehaviour
                 {
                     Obj = Cards[i],
                     PosToMov =
-                        crds,
+                        startPos,
                     Speed = 0.075f *
 
                       Vector2.Distance(
-                        Cards[i].transform.position, crds)
+                        Cards[i].transform.position, startPos)
                 });
             }
-          StateController.WaitController.Wait(0.05f,playSoundw);
+          StateController.WaitController.Wait(0.05f,_playCardSound);
             StateController.SoundController.PlayAudio(22 + _doubleStep, 2);
             if (_doubleStep >= 5)
             {
@@ -222,7 +222,7 @@ public class DoubleRound : MonoBehaviour
         if (MathInitilize.MathModule.SpinModel.WinModel.DoubleCards[0] == cardPoint)
         {
             print("Draw");
-            var crds = new Vector3(Cards[2].transform.position.x,
+            var startPos = new Vector3(Cards[2].transform.position.x,
                 Cards[2].transform.position.y + 250 * _scale.x,
                 Cards[2].transform.position.z);
             for (var i = 0; i < Cards.Count; i++)
@@ -232,14 +232,14 @@ public class DoubleRound : MonoBehaviour
                 {
                     Obj = Cards[i],
                     PosToMov =
-                        crds,
+                        startPos,
                     Speed = 0.075f *
 
                       Vector2.Distance(
-                        Cards[i].transform.position, crds)
+                        Cards[i].transform.position, startPos)
                 });
             }
-        StateController.WaitController.Wait(0.05f,playSoundw);
+        StateController.WaitController.Wait(0.05f,_playCardSound);
             if (_doubleStep >= 4)
             {
                 StateController.WaitController.Wait(0.5f, ExitDouble);
@@ -251,7 +251,7 @@ public class DoubleRound : MonoBehaviour
         }
     }
 
-      private void playSoundw()
+      private void _playCardSound()
       {
     StateController.SoundController.PlayAudio(17, 0);
       }

@@ -15,7 +15,7 @@ public class FreeGameStartAnim : MonoBehaviour
     {
         print(AnimGO);
         gameObject.transform.localScale = new Vector3(0, 0, 0);
-        WinAnimController.FreeFreeGameStartAnimContrl = this;
+        WinAnimController.FreeGameAnimation = this;
         gameObject.SetActive(false);
     }
 

@@ -37,7 +37,7 @@ public class Bonus : MonoBehaviour
     // Есть ли возможность нажимать на объекты.
     private bool _readyToClick;
     // Нужно ли изменять размер текстуры следующего уровня при его показе (требуется новый размер и позиция).
-    private bool _changeSizeNextLevl;
+    private bool _changeSizeNextLevel;
     private bool _gettingMoney;
     private int _getMoneyStep;
     private int _moneyWin;
@@ -179,7 +179,7 @@ public class Bonus : MonoBehaviour
                 break;
             case 0:
                 _step = 0;
-                _fristRound();
+                _firstRound();
                 break;
             case 1:
                 EndFirstStep();
@@ -222,7 +222,7 @@ public class Bonus : MonoBehaviour
         _gettingMoney = true;
     }
 
-    private void _fristRound()
+    private void _firstRound()
     {
         List<int> tmpWins = MathInitilize.MathModule.SpinModel.WinModel.FirstStepBonus;
         for (int i = 0; i < tmpWins.Count; i++)

@@ -29,7 +29,7 @@ public class ButtonController : MonoBehaviour
     public Image Double;
     
     // Нужно для мигания кн дабла.
-    private bool _miganie;
+    private bool _doubleBright;
     private int _delay;
     public List<Sprite> AutoSprites;
 
@@ -70,19 +70,19 @@ public class ButtonController : MonoBehaviour
 	        {
 	            _delay = 0;
 
-                if(_miganie)
+                if(_doubleBright)
                     Double.color = new Color(Double.color.r, Double.color.g, Double.color.b, 0.5f);
 	            else
 	                Double.color = new Color(Double.color.r, Double.color.g, Double.color.b, 1f);
-	            _miganie = !_miganie; 
+	            _doubleBright = !_doubleBright; 
 	        }
 	        else
 	            _delay++;
 	    }
-	    else if(!_miganie)
+	    else if(!_doubleBright)
 	    {
 	        Double.color = new Color(Double.color.r, Double.color.g, Double.color.b, 1f);
-	        _miganie = !_miganie;
+	        _doubleBright = !_doubleBright;
 	    }
     }
 
