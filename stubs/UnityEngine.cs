@@ -56,11 +56,11 @@ namespace UnityEngine
     {
         public string name;
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             var copy = new GameObject(original.name);
             copy.transform.position = position;
-            return copy;
+            return (T)(Object)copy;
         }
 
         public static void Destroy(Object obj)
@@ -96,7 +96,6 @@ namespace UnityEngine
         private readonly List<Component> _components = new List<Component>();
         public bool activeSelf { get; private set; } = true;
         public RectTransform transform { get; }
-        public GameObject gameObject => this;
 
         public GameObject(string name = "GameObject")
         {

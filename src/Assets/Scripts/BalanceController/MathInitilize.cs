@@ -105,7 +105,7 @@ public static class MathInitilize
 
 	public static List<List<CoodModel>> MatrixCreate()
 	{
-		List<List<CoodModel>> matrix = new List<List<CoodModel>>
+		return new List<List<CoodModel>>
 			{
 				new List<CoodModel>
 				{
@@ -668,7 +668,5 @@ public static class MathInitilize
 					},
 				}
 			};
-
-		return matrix;
 	}
 }

@@ -115,10 +115,8 @@ public class InitilizeController : MonoBehaviour
                 print(day + " DAY!!!");
                 print(bal + " balance!!!");
                 print(jackpot + " JackPot!!!");
-                int newBal = Int32.Parse(bal);
-                StateController.ButtonController.SetBalance(newBal);
-                int newJack = Int32.Parse(jackpot);
-                StateController.ButtonController.SetJackPot(newJack);
+                StateController.ButtonController.SetBalance(Int32.Parse(bal));
+                StateController.ButtonController.SetJackPot(Int32.Parse(jackpot));
             }
             catch (Exception e)
             {
@@ -133,14 +131,14 @@ public class InitilizeController : MonoBehaviour
 
                 Debug.Log(e);
                 ContinueMenu.GetComponent<Image>().color = new Color(0.4f, 0.4f, 0.4f, 0.6f);
-                ContinueMenu.gameObject.GetComponent<Button>().enabled = false;
+                ContinueMenu.GetComponent<Button>().enabled = false;
             }
         }
         else
         {
             Debug.Log("Could not Open the file: SaveFile.trl for reading.");
             ContinueMenu.GetComponent<Image>().color = new Color(0.4f, 0.4f, 0.4f, 0.6f);
-            ContinueMenu.gameObject.GetComponent<Button>().enabled = false;
+            ContinueMenu.GetComponent<Button>().enabled = false;
             return;
         }
     }
@@ -179,7 +177,7 @@ public class InitilizeController : MonoBehaviour
         }
         StateController.ButtonController.SetBalance(1000);
         ContinueMenu.GetComponent<Image>().color = new Color(1, 1, 1, 1);
-        ContinueMenu.gameObject.GetComponent<Button>().enabled = true;
+        ContinueMenu.GetComponent<Button>().enabled = true;
         ContinueMenu.transform.parent.gameObject.SetActive(false);
         ClickSound();
         GenereteStartmatrix();

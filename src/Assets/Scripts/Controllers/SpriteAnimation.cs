@@ -106,7 +106,7 @@ public class SpriteAnimation : MonoBehaviour
 
     public GameObject AddOutline(GameObject target, Color clr, Sprite OutLine)
     {
-        var outline = (GameObject)Instantiate(target, target.transform.position, Quaternion.identity);
+        var outline = Instantiate(target, target.transform.position, Quaternion.identity);
         outline.transform.parent = target.transform.parent;
         outline.transform.localScale = new Vector3(1, 1, 1);
         outline.AddComponent<Outline>();

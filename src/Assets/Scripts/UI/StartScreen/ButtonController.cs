@@ -43,18 +43,7 @@ public class ButtonController : MonoBehaviour
         JackPotNum = 238559;
         CrystalCoofNum = 1;
         BalanceNum = 1000;
-        List<int> tmpBets = new List<int>();
-        tmpBets.Add(1);
-        tmpBets.Add(2);
-        tmpBets.Add(5);
-        tmpBets.Add(10);
-        tmpBets.Add(20);
-        tmpBets.Add(50);
-        tmpBets.Add(100);
-        tmpBets.Add(200);
-        tmpBets.Add(500);
-        tmpBets.Add(1000);
-        _betList = tmpBets;
+        _betList = new List<int> {1, 2, 5, 10, 20, 50, 100, 200, 500, 1000};
     }
 
     private void Awake()
