@@ -373,7 +373,7 @@ public class ShowWinAnimController : MonoBehaviour, IState
     private void _showBonusAnim()
     {
         var isFirst = true;
-        StateController.SoundController.PlayAudio(7, 0);
+        StateController.SoundController.PlayAudio(7, (int)EnumAudioMixer.Sounds);
         for (int i = 0; i < MathInitilize.MathModule.SpinModel.AllDrums.Count; i++)
         {
             for (int j = 0; j < MathInitilize.MathModule.SpinModel.AllDrums[i].Count; j++)
@@ -445,7 +445,7 @@ public class ShowWinAnimController : MonoBehaviour, IState
                 StateController.SpriteAnimationController.StartAnimation(
                     LinesObjects[MathInitilize.MathModule.SpinModel.WinModel.WinLineId[i]],
                     Lines[MathInitilize.MathModule.SpinModel.WinModel.WinLineId[i]], 2, false, false);
-                StateController.SoundController.PlayAudio(30, 0);
+                StateController.SoundController.PlayAudio(30, (int)EnumAudioMixer.Sounds);
 
                 for (int j = 0; j < MathInitilize.MathModule.SpinModel.WinModel.WinLineIdCount[i]; j++)
                 {

@@ -240,9 +240,9 @@ public class ReadyToSpinController : MonoBehaviour, IState
     public void ChangeAutoGame()
     {
         if (IsAutoGame)
-            StateController.SoundController.PlayAudio(1, 0, false);
+            StateController.SoundController.PlayAudio(1, (int)EnumAudioMixer.Sounds, false);
         else
-            StateController.SoundController.PlayAudio(0, 0, false);
+            StateController.SoundController.PlayAudio(0, (int)EnumAudioMixer.Sounds, false);
 
         IsAutoGame = !IsAutoGame;
     }

@@ -29,7 +29,7 @@ public class SoundController : MonoBehaviour
     
     public void SetVolumeSound(Slider vol)
     {
-        AllSources[0].volume = vol.value;
+        AllSources[(int)EnumAudioMixer.Sounds].volume = vol.value;
         AllSources[2].volume = vol.value;
     }
 

@@ -117,7 +117,7 @@ public class DoubleRound : MonoBehaviour
             });
         }
 
-        StateController.SoundController.PlayAudio(17, 0);
+        StateController.SoundController.PlayAudio(17, (int)EnumAudioMixer.Sounds);
         _canClick = true;
     }
 
@@ -253,7 +253,7 @@ public class DoubleRound : MonoBehaviour
 
       private void _playCardSound()
       {
-    StateController.SoundController.PlayAudio(17, 0);
+    StateController.SoundController.PlayAudio(17, (int)EnumAudioMixer.Sounds);
       }
 
     public void ExitDouble()

@@ -46,7 +46,7 @@ public class FreeGameStartAnim : MonoBehaviour
     public void StartShow()
     {
         gameObject.SetActive(true);
-        StateController.SoundController.PlayAudio(33, 0);
+        StateController.SoundController.PlayAudio(33, (int)EnumAudioMixer.Sounds);
         SpriteAnimationController.StartAnimation(AnimGO,
             StateController.InitilizeController.WinAnim, 0, true);
         _startShow = true;

@@ -142,7 +142,7 @@ public class Bonus : MonoBehaviour
         StateController.WinAnimController.MainBlock.transform.SetParent(Rounds[0].transform.parent);
         StateController.WinAnimController.MainBlock.transform.GetChild(0).GetComponent<Text>().text = WinNum.ToString();
         StateController.MoveController.ObjToMove.Add(new MoveModel { Obj = StateController.WinAnimController.MainBlock, PosToMov = StateController.WinAnimController.MainBlock.transform.position + new Vector3(0, 500*_scale.x, 0), Speed = 10f, PlayAction = true, Action = _changeParent });
-        StateController.SoundController.PlayAudio(5, 0);
+        StateController.SoundController.PlayAudio(5, (int)EnumAudioMixer.Sounds);
         StateController.WaitController.Wait(0.5f, OpenWall);
     }
 
@@ -280,7 +280,7 @@ public class Bonus : MonoBehaviour
         _step++;
         List<int> tmpVases = MathInitilize.MathModule.SpinModel.WinModel.SecondStepBonus;
 
-        StateController.SoundController.PlayAudio(8, 0);
+        StateController.SoundController.PlayAudio(8, (int)EnumAudioMixer.Sounds);
 
         print(tmpVases[vasesNum]);
 
@@ -317,18 +317,18 @@ public class Bonus : MonoBehaviour
 
     private void _playAudio()
     {
-        StateController.SoundController.PlayAudio(6, 0);
+        StateController.SoundController.PlayAudio(6, (int)EnumAudioMixer.Sounds);
     }
 
     public void PlayRuchagAnim(GameObject go)
     {
         StateController.SpriteAnimationController.StartAnimation(go, RuchagSprites.GetRange(1, 11), 2, false, false, -1);
-        StateController.SoundController.PlayAudio(3, 0);
+        StateController.SoundController.PlayAudio(3, (int)EnumAudioMixer.Sounds);
 
         StateController.MoveController.ObjToMove.Add(new MoveModel { SetUnActive = true, Obj = SecondDoors[0], PosToMov = SecondDoors[0].transform.position + new Vector3(-300, 0, 0), Speed = 5f});
         StateController.MoveController.ObjToMove.Add(new MoveModel { SetUnActive = true, Obj = SecondDoors[1], PosToMov = SecondDoors[0].transform.position + new Vector3(300, 0, 0), Speed = 5f });
 
-        StateController.SoundController.PlayAudio(9, 0);
+        StateController.SoundController.PlayAudio(9, (int)EnumAudioMixer.Sounds);
         StateController.WaitController.Wait(0.25f, _showNewLevelSecond);
     }
 
@@ -355,7 +355,7 @@ public class Bonus : MonoBehaviour
 
         if (MathInitilize.MathModule.SpinModel.WinModel.FirstStepBonus[wallNum] == 1)
         {
-            StateController.SoundController.PlayAudio(4, 0);
+            StateController.SoundController.PlayAudio(4, (int)EnumAudioMixer.Sounds);
             _moneyWin = Random.Range(100, 501)*StateController.ButtonController.BetNum;
             print("you win " + _moneyWin);
             _getMoneyStep = _moneyWin / 50;
@@ -366,7 +366,7 @@ public class Bonus : MonoBehaviour
         }
         else
         {
-            StateController.SoundController.PlayAudio(3, 0);
+            StateController.SoundController.PlayAudio(3, (int)EnumAudioMixer.Sounds);
         }
 
         if (_step > 1 || MathInitilize.MathModule.SpinModel.WinModel.FirstStepBonus[wallNum] == 0)

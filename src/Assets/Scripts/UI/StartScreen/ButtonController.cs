@@ -193,7 +193,7 @@ public class ButtonController : MonoBehaviour
         if (WinNum != 0)
         {
             if(!StateController.ReadyToSpinState.IsAutoGame)
-                StateController.SoundController.PlayAudio(18, 0);
+                StateController.SoundController.PlayAudio(18, (int)EnumAudioMixer.Sounds);
             StateController.ReadyToSpinState.TakeWin();
         }
         else
