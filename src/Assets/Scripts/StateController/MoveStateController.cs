@@ -122,11 +122,11 @@ public class MoveStateController : MonoBehaviour, IState
                     case 1:
                         if (_drumFirstObj[i].transform.position.y - CurrentSpringSpeed[i] <= _endCoodY + _heightDrumObj)
                         {
-                            var temp = (_endCoodY + _heightDrumObj) - _drumFirstObj[i].transform.position.y;
+                            var offset = (_endCoodY + _heightDrumObj) - _drumFirstObj[i].transform.position.y;
                             
                             for (var j = 0; j < Drums[i].Count; j++)
                             {
-                                Drums[i][j].transform.position = new Vector2(Drums[i][j].transform.position.x, Drums[i][j].transform.position.y + temp);
+                                Drums[i][j].transform.position = new Vector2(Drums[i][j].transform.position.x, Drums[i][j].transform.position.y + offset);
                             }
 
                             _drumFirstObj[i] = null;
@@ -226,11 +226,11 @@ public class MoveStateController : MonoBehaviour, IState
                         {
                             if (_drumFirstObj[i].transform.position.y - CurrentSpeedRange <= _endCoodY + _heightDrumObj)
                             {
-                                var temp = (_endCoodY + _heightDrumObj) - _drumFirstObj[i].transform.position.y;
+                                var offset = (_endCoodY + _heightDrumObj) - _drumFirstObj[i].transform.position.y;
 
                                 for (var k = 0; k < Drums[i].Count; k++)
                                 {
-                                    Drums[i][k].transform.position = new Vector2(Drums[i][k].transform.position.x, Drums[i][k].transform.position.y + temp);
+                                    Drums[i][k].transform.position = new Vector2(Drums[i][k].transform.position.x, Drums[i][k].transform.position.y + offset);
                                 }
 
                                 _stopDrum(i);
@@ -406,10 +406,10 @@ public class MoveStateController : MonoBehaviour, IState
         {
             if (StateController.WinAnimController.FreeGameBonusBlocksImg[i].sprite == StateController.WinAnimController.FreeGameBonusBlocksSprites[9])
             {
-                var temp = StateController.WinAnimController.FreeGameBonusBlocksSprites.GetRange(9, 15);
-                temp.Add(StateController.WinAnimController.FreeGameBonusBlocksSprites[0]);
+                var openFrames = StateController.WinAnimController.FreeGameBonusBlocksSprites.GetRange(9, 15);
+                openFrames.Add(StateController.WinAnimController.FreeGameBonusBlocksSprites[0]);
 
-                StateController.SpriteAnimationController.StartAnimation(StateController.WinAnimController.FreeGameBonusBlocks[i], temp, 1, false, false, 1);
+                StateController.SpriteAnimationController.StartAnimation(StateController.WinAnimController.FreeGameBonusBlocks[i], openFrames, 1, false, false, 1);
                 StateController.WaitController.Wait(0.35f, _openWalls);
                 return;
             }
